@@ -31,11 +31,11 @@ namespace HRV2
                 return;
             }
 
-            if (File.Exists("Data\\\\" + fileselected)) {
-                File.Delete("Data\\\\" + fileselected);
-                File.Delete("Data\\\\f-" + fileselected);
-                if (File.Exists("Data\\\\o-" + fileselected)) {
-                    File.Delete("Data\\\\o-" + fileselected);
+            if (File.Exists("Data/" + fileselected)) {
+                File.Delete("Data/" + fileselected);
+                File.Delete("Data/f-" + fileselected);
+                if (File.Exists("Data/o-" + fileselected)) {
+                    File.Delete("Data/o-" + fileselected);
                 }
 
                 dataIni.DeleteKey("f-" + fileselected, "CalculatedParameters");
@@ -50,7 +50,7 @@ namespace HRV2
             timer300.Enabled = true;
         }
         private void buttonExportFile_Click(object sender, EventArgs e) {
-            if (!Directory.Exists(Directory.GetCurrentDirectory() + "\\Export")) {
+            if (!Directory.Exists(Directory.GetCurrentDirectory() + "/Export")) {
                 Directory.CreateDirectory("Export");
             }
             int[] _vector = new int[SampleCount];
@@ -58,7 +58,7 @@ namespace HRV2
             int i = -1;
             string datanamee;
             try {
-                using (StreamReader sr = new StreamReader("Data\\" + fileselected)) {
+                using (StreamReader sr = new StreamReader("Data/" + fileselected)) {
                     string line;
                     while ((line = sr.ReadLine()) != null) {
                         i = i + 1;
@@ -69,7 +69,7 @@ namespace HRV2
                 Console.WriteLine("The file could not be read:");
                 Console.WriteLine(exc.Message);
             }
-            datanamee = "Export\\e-" + fileselected;
+            datanamee = "Export/e-" + fileselected;
             i = 0;
             for (i = 0; i < SampleCount; i++) {
                 buffers[i*2] = (byte)(_vector[i] / 256);
@@ -619,20 +619,20 @@ namespace HRV2
             int i = 0;
             int e2;
             for (i = 0; i < listView1.Items.Count; i++) {
-                string r1 = listView1.Items[i].SubItems[0].ToString().Split('{')[1].Split('}')[0];
-                string r2 = listView1.Items[i].SubItems[7].ToString().Split('{')[1].Split('}')[0];
+                string r1 = listView1.Items[i].SubItems[0].Text;
+                string r2 = listView1.Items[i].SubItems[7].Text;
                 if (r2 == foldername) {
-                    string[] filePaths = Directory.GetFiles(Directory.GetCurrentDirectory() + "\\Data",
+                    string[] filePaths = Directory.GetFiles(Directory.GetCurrentDirectory() + "/Data",
                         "*.dat", SearchOption.TopDirectoryOnly);
                     foreach (string path in filePaths) {
-                        string[] path1 = path.Split('\\');
+                        string[] path1 = path.Split('\\', '/');
                         string datname = path1[path1.Length - 1];
                         string datname1 = datname.Split('-')[0];
                         if (datname1 == r1) {
-                            File.Delete("Data\\\\" + datname);
-                            File.Delete("Data\\\\f-" + datname);
-                            if (File.Exists("Data\\\\o-" + datname)) {
-                                File.Delete("Data\\\\o-" + datname);
+                            File.Delete("Data/" + datname);
+                            File.Delete("Data/f-" + datname);
+                            if (File.Exists("Data/o-" + datname)) {
+                                File.Delete("Data/o-" + datname);
                             }
 
                             dataIni.DeleteKey("f-" + datname, "CalculatedParameters");

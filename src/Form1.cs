@@ -276,9 +276,9 @@ namespace HRV2
             tabControl1.Click += TabControl1_Click;
             listView1.DoubleClick += listView1_DoubleClick;
 
-            if (!Directory.Exists(Directory.GetCurrentDirectory() + "\\" + "Data"))
+            if (!Directory.Exists(Directory.GetCurrentDirectory() + "/" + "Data"))
                 Directory.CreateDirectory("Data");
-            dataIni = new IniFile("Data\\HRV2.ini");
+            dataIni = new IniFile("Data/HRV2.ini");
             dataIni.DeleteSection("Last");
 
             ListViewPatients();
@@ -434,7 +434,7 @@ namespace HRV2
             {
                 for (int i = 0; i < listView1.Items.Count; i++)
                 {
-                    if (listView1.Items[i].SubItems[0].ToString().Split('{')[1].Split('}')[0] == get1)
+                    if (listView1.Items[i].SubItems[0].Text == get1)
                     {
                         listView1.Items[i].Selected = true;
                         return;
@@ -586,13 +586,14 @@ namespace HRV2
 
         private string GetLastVisit(string id)
         {
-            string path = Directory.GetCurrentDirectory() + "\\Data";
+            string path = Directory.GetCurrentDirectory() + "/Data";
             string[] dirs = Directory.GetFiles(path, "*.dat", SearchOption.TopDirectoryOnly);
+            Array.Sort(dirs, StringComparer.Ordinal);
 
             string result = "";
             foreach (var t in dirs)
             {
-                string[] line1 = t.Split('\\');
+                string[] line1 = t.Split('\\', '/');
                 string filen = line1[line1.Length - 1];
                 string[] line2 = filen.Split('-');
                 if (line2[0] != id) continue;
@@ -603,13 +604,14 @@ namespace HRV2
 
         private string GetLastVisit2(string id)
         {
-            string path = Directory.GetCurrentDirectory() + "\\Data";
+            string path = Directory.GetCurrentDirectory() + "/Data";
             string[] dirs = Directory.GetFiles(path, "*.dat", SearchOption.TopDirectoryOnly);
+            Array.Sort(dirs, StringComparer.Ordinal);
 
             string result = "";
             for (int i = 0; i < dirs.Length; i++)
             {
-                string[] line1 = dirs[i].Split('\\');
+                string[] line1 = dirs[i].Split('\\', '/');
                 string filen = line1[line1.Length - 1];
                 string[] line2 = filen.Split('-');
                 if (line2[0] != id) continue;
@@ -621,7 +623,7 @@ namespace HRV2
             int vfile = -1;
             for (int i = 0; i < dirs.Length; i++)
             {
-                string[] line1 = dirs[i].Split('\\');
+                string[] line1 = dirs[i].Split('\\', '/');
                 string filen = line1[line1.Length - 1];
                 string[] line2 = filen.Split('-');
                 if (line2[0] != id) continue;

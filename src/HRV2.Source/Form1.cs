@@ -24,7 +24,7 @@ namespace HRV2
             lastVisitLabel.Text = lastFile;
 
             double[] intervals = new double[300];
-            string[] lines = File.ReadAllLines("Data\\\\" + lastFile);
+            string[] lines = File.ReadAllLines("Data/" + lastFile);
             for (int i = 0; i < 300; i++) intervals[i] = Convert.ToDouble(lines[i]);
 
             double minimum = 400;
@@ -46,8 +46,8 @@ namespace HRV2
             }
             ivgCanvas.Dispose();
 
-            if (!File.Exists("Data\\\\o-" + lastFile)) return;
-            string[] points = File.ReadAllLines("Data\\\\o-" + lastFile);
+            if (!File.Exists("Data/o-" + lastFile)) return;
+            string[] points = File.ReadAllLines("Data/o-" + lastFile);
             int x1 = 0, x2 = 0, y1 = 0, y2 = 0;
             Graphics ecgCanvas = pictureBoxECG.CreateGraphics();
             int count = 675;
@@ -79,6 +79,7 @@ namespace HRV2
 
         private void buttonDelete_Click(object sender, EventArgs e)
         {
+            _buttonDeletePatient = 1;
         }
 
         private void buttonDelete_PerformClick()
@@ -93,16 +94,16 @@ namespace HRV2
             }
             if (MessageBox.Show(messageNot, caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No) return;
             
-            string[] fileEntries = Directory.GetFiles(Directory.GetCurrentDirectory() + "\\Data", "*.dat", SearchOption.TopDirectoryOnly);
+            string[] fileEntries = Directory.GetFiles(Directory.GetCurrentDirectory() + "/Data", "*.dat", SearchOption.TopDirectoryOnly);
             foreach (string file in fileEntries)
             {
-                string[] p1 = file.Split('\\');
+                string[] p1 = file.Split('\\', '/');
                 string name = p1[p1.Length - 1];
                 string[] p2 = name.Split('-');
                 if (p2[0] != Id) continue;
-                File.Delete("Data\\\\" + name);
-                File.Delete("Data\\\\f-" + name);
-                if (File.Exists("Data\\\\o-" + name)) File.Delete("Data\\\\o-" + name);
+                File.Delete("Data/" + name);
+                File.Delete("Data/f-" + name);
+                if (File.Exists("Data/o-" + name)) File.Delete("Data/o-" + name);
                 dataIni.DeleteKey("f-" + name, "CalculatedParameters");
                 dataIni.DeleteSection(name);
             }

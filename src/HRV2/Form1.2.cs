@@ -136,7 +136,7 @@ namespace HRV2
             filename = stschet + "-" + stguid + ".dat";
             try
             {
-                using (System.IO.StreamReader sr = new System.IO.StreamReader("Data\\" + filename))
+                using (System.IO.StreamReader sr = new System.IO.StreamReader("Data/" + filename))
                 {
                     string _line;
                     while ((_line = sr.ReadLine()) != null)
@@ -435,7 +435,7 @@ namespace HRV2
             string stschet = labelIdPatientNumber.Text;
             string[] stgoda = forloadtextToday.Text.Split('-');
             filename = stschet + "-" + stgoda[0] + "-" + stgoda[1] + "-" + stgoda[2] + "-" + stgoda[3] + _colon + stgoda[4] + ".dat";
-            var stroka = new System.IO.StreamWriter("Data\\\\" + filename);
+            var stroka = new System.IO.StreamWriter("Data/" + filename);
             iintervals = 0;
             while ((iintervals) < SampleCount)
             {
@@ -443,7 +443,7 @@ namespace HRV2
                 iintervals++;
             }
             stroka.Close();
-            System.IO.File.WriteAllLines("Data\\\\o-" + filename, oscsss);
+            System.IO.File.WriteAllLines("Data/o-" + filename, oscsss);
             System.Media.SystemSounds.Beep.Play();
             System.Media.SystemSounds.Beep.Play();
             System.Media.SystemSounds.Beep.Play();
