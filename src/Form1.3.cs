@@ -188,13 +188,9 @@ namespace HRV2
             dataIni.Write("patient", labelIdPatientNumber.Text, "Last");
             dataIni.Write("row", rowlv2.ToString(), "Last");
             saveLastClickedFile();
-            if (collv2 == 13)
-            {
-                _buttonDeleteFile = 1;
-                return;
-            }
             if (!File.Exists("Data/f-" + fileselected)) buttonRecalculate_Click(sender, e);
             else ShowSelectedFile();
+            if (collv2 == 13) _buttonDeleteFile = 1;
         }
 
         private void ShowSelectedFile()

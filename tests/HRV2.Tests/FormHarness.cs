@@ -20,6 +20,7 @@ namespace HRV2.Tests
         public readonly List<string> Messages = new List<string>();
         public readonly Queue<DialogResult> Answers = new Queue<DialogResult>();
         public string InputText = "";
+        public readonly List<Exception> Errors = new List<Exception>();
         private readonly System.Windows.Forms.Timer answerer = new System.Windows.Forms.Timer();
         private readonly string previous = Directory.GetCurrentDirectory();
 
@@ -30,6 +31,7 @@ namespace HRV2.Tests
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Dict.ini"), Path.Combine(Folder, "Dict.ini"));
             if (prepare != null) prepare(Folder);
             Directory.SetCurrentDirectory(Folder);
+            Application.ThreadException += Record;
             answerer.Interval = 50;
             answerer.Tick += Answer;
             answerer.Start();
@@ -49,6 +51,8 @@ namespace HRV2.Tests
                     Messages.Add((string)text.GetValue(open));
                     open.DialogResult = Answers.Count > 0 ? Answers.Dequeue() : DialogResult.OK;
                 }
+                else if (open.Text != "Edit")
+                    Messages.Add("Dialog: " + open.Text);
                 else
                 {
                     foreach (Control c in open.Controls) if (c is TextBox) c.Text = InputText;
@@ -56,6 +60,11 @@ namespace HRV2.Tests
                 }
                 return;
             }
+        }
+
+        private void Record(object sender, ThreadExceptionEventArgs e)
+        {
+            Errors.Add(e.Exception);
         }
 
         public void Pump(int milliseconds)
@@ -92,6 +101,7 @@ namespace HRV2.Tests
         public void Dispose()
         {
             answerer.Stop();
+            Application.ThreadException -= Record;
             Form.Dispose();
             Directory.SetCurrentDirectory(previous);
         }

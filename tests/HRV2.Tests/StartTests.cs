@@ -17,6 +17,8 @@ namespace HRV2.Tests
                 Assert.Equal("Add new", h.Get<Button>("buttonAddNew").Text);
                 Assert.Equal("Search", h.Get<Button>("buttonSearch").Text);
                 Assert.True(Directory.Exists(Path.Combine(h.Folder, "Data")));
+                h.Pump(500);
+                Assert.Empty(h.Errors);
             }
         }
     }
