@@ -102,7 +102,6 @@ namespace HRV2
 
         private void ListViewFiles()
         {
-            listView2.Visible = false;
             listView2.Items.Clear();
             string id = labelIdPatientNumber.Text;
             string[] patient = dataIni.Read(id, "Patients").Split('^');
@@ -128,7 +127,6 @@ namespace HRV2
                 if (name == fileselected) itm.Selected = true;
             }
             LV2BackColor();
-            _listviewfiles = 1;
         }
 
         private void LV2BackColor()

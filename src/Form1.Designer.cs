@@ -191,6 +191,7 @@ namespace HRV2
             Put(Intervalograms, checkBoxMx, "checkBoxMx", "MxDMn", 1085, 246, 100, 20);
             Put(Intervalograms, checkBoxInd, "checkBoxInd", "Stress index", 1085, 266, 100, 20);
             Put(Intervalograms, checkBoxAge, "checkBoxAge", "Age", 1085, 286, 100, 20);
+            checkBoxTP.Checked = true; checkBoxLF.Checked = true; checkBoxHF.Checked = true; checkBoxInd.Checked = true;
 
             // Intervalograms: file buttons (a recording chosen), in the same place
             Put(Intervalograms, buttonResetSelection, "buttonResetSelection", "Reset selection", 885, 246, 146, 23);
