@@ -58,7 +58,7 @@ namespace HRV2.Tests
             h.Pump(600);
         }
 
-        private static string[] Values(FormHarness h, string date)
+        private static string[] Values(string date)
         {
             return new IniFile("Data/HRV2.ini").Read("f-1-" + date + ".dat", "CalculatedParameters").Split('|', '^');
         }
@@ -69,13 +69,13 @@ namespace HRV2.Tests
             using (FormHarness h = Open(1970, "2021-01-05-10" + Colon + "00", "2022-01-05-10" + Colon + "00", "2023-01-05-10" + Colon + "00"))
             {
                 for (int row = 0; row < 3; row++) ClickCell(h, row, 0);
-                string[] lf = Values(h, "2021-01-05-10" + Colon + "00");
+                string[] lf = Values("2021-01-05-10" + Colon + "00");
                 double tp = double.Parse(lf[0]);
                 Assert.InRange(tp, 1100, 1400);
                 Assert.True(double.Parse(lf[2]) > 0.9 * tp);
-                string[] hf = Values(h, "2023-01-05-10" + Colon + "00");
+                string[] hf = Values("2023-01-05-10" + Colon + "00");
                 Assert.True(double.Parse(hf[3]) > 0.9 * double.Parse(hf[0]));
-                string[] known = Values(h, "2022-01-05-10" + Colon + "00");
+                string[] known = Values("2022-01-05-10" + Colon + "00");
                 Assert.Equal(new[] { "0.825", "50", "0.15" }, known.Skip(7).Take(3).ToArray());
                 Assert.Equal("50", known[10 + 10]);
                 ListViewItem row1 = h.Get<ListView>("listView2").Items[1];
@@ -96,12 +96,12 @@ namespace HRV2.Tests
                 Assert.StartsWith("StressInd = ", h.Get<Label>("labelline3").Text);
                 Assert.False(h.Get<CheckBox>("checkBoxTP").Visible);
                 Assert.False(h.Get<PictureBox>("oscillogramBox").Visible);
-                string before = string.Join("^", Values(h, date));
+                string before = string.Join("^", Values(date));
                 h.InputText = "500";
                 h.Click("buttonChangeScale");
                 Assert.Equal(500.0, h.Get<double>("_changescaleto"));
                 h.Click("buttonRecalculate");
-                Assert.Equal(before, string.Join("^", Values(h, date)));
+                Assert.Equal(before, string.Join("^", Values(date)));
                 h.Click("buttonSourceData");
                 Assert.True(h.Get<Button>("buttonData").Visible);
                 h.Click("buttonData");
