@@ -259,6 +259,7 @@ namespace HRV2
 
             updown.Value = Convert.ToInt32(coeff);
             updown.Click += new EventHandler(this.updown_Click);
+            updown.ValueChanged += new EventHandler(this.updown_Click); // Mono: the arrows raise no Click
 
             Intervalograms.Controls.Add(updown);
             updown.BringToFront();            

@@ -78,6 +78,30 @@ namespace HRV2.Tests
         }
 
         [Fact]
+        public void EcgCoefficientFromTheArrowIsKeptAndReadBack()
+        {
+            Environment.SetEnvironmentVariable("HRV2_DEVICE", null);
+            using (FormHarness h = new FormHarness())
+            {
+                OpenIntervalograms(h);
+                h.Pump(400);
+                NumericUpDown coefficient = h.Get<NumericUpDown>("updown");
+                coefficient.UpButton();
+                coefficient.UpButton();
+                Assert.Equal("3", new IniFile(Path.Combine(h.Folder, "Data", "HRV2.ini")).Read("CoefficientECG", "Settings"));
+
+                TabControl tabs = h.Get<TabControl>("tabControl1"); // Home, then Intervalograms anew: 1 unless HRV2.ini is read back
+                foreach (string tab in new[] { "Home", "Intervalograms" })
+                {
+                    tabs.SelectedTab = tabs.TabPages[tab];
+                    h.Call("TabControl1_Click", null, EventArgs.Empty);
+                    h.Pump(400);
+                }
+                Assert.Equal(3, coefficient.Value);
+            }
+        }
+
+        [Fact]
         public void WithoutDeviceCollectIsDisabled()
         {
             Environment.SetEnvironmentVariable("HRV2_DEVICE", null);
