@@ -68,6 +68,8 @@ namespace HRV2
             } catch (Exception exc) {
                 Console.WriteLine("The file could not be read:");
                 Console.WriteLine(exc.Message);
+                MessageBox.Show("The file " + fileselected + " could not be read.", "Export", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
             }
             datanamee = "Export/e-" + fileselected;
             i = 0;
@@ -167,6 +169,7 @@ namespace HRV2
 
                 g.Dispose();
             }
+            font7.Dispose(); font9.Dispose(); brush.Dispose(); sfRight.Dispose(); sfRightVert.Dispose();
         }
         private void pictureBoxFourierGraph() {
             int i;
@@ -299,7 +302,7 @@ namespace HRV2
             Single startAngle = 0;
             Decimal runningTotal = 0.0M;
 
-            for (i = 0; i < vals.Length; i++) {
+            for (i = 0; i < vals.Length && total != 0; i++) {
                 runningTotal += vals[i];
                 // Calculate start and end angle for the current value
                 curValue = startAngle;
@@ -379,18 +382,22 @@ namespace HRV2
             for (i = 0; i < pictureBoxLine1.Height; i++) {
                 g11.DrawLine(Pens.Gainsboro, 0, i, pictureBoxLine1.Width, i);
             }
+            g11.Dispose();
             g11 = pictureBoxLine2.CreateGraphics();
             for (i = 0; i < pictureBoxLine2.Height; i++) {
                 g11.DrawLine(Pens.Gainsboro, 0, i, pictureBoxLine2.Width, i);
             }
+            g11.Dispose();
             g11 = pictureBoxLine3.CreateGraphics();
             for (i = 0; i < pictureBoxLine3.Height; i++) {
                 g11.DrawLine(Pens.Gainsboro, 0, i, pictureBoxLine3.Width, i);
             }
+            g11.Dispose();
             g11 = pictureBoxLine4.CreateGraphics();
             for (i = 0; i < pictureBoxLine4.Height; i++) {
                 g11.DrawLine(Pens.Gainsboro, 0, i, pictureBoxLine4.Width, i);
             }
+            g11.Dispose();
 
             string xx = dataIni.Read("f-" + fileselected, "CalculatedParameters");
             string[] xxd = xx.Split('|');
@@ -548,7 +555,7 @@ namespace HRV2
             _chartageview = 1;
         }
         private void buttonSaveFolder_Click(object sender, EventArgs e) {
-            string foldername = textBoxNewFolder.Text.Trim();
+            string foldername = textBoxNewFolder.Text.Trim().Replace('^', ' ');
             if (foldername == "") {
                 return;
             }

@@ -13,6 +13,7 @@ namespace HRV2
         private static string _colon = "\uA789";
         private static char[] _colonchararray = _colon.ToCharArray();
         private string fileselected = "";
+        private Font sessionFont;
 
         private double ParseToDouble(string value)
         {
@@ -145,9 +146,10 @@ namespace HRV2
 
         private void LV2BackColor1Session()
         {
+            if (sessionFont == null) sessionFont = new Font(listView2.Font, FontStyle.Bold);
             for (int j = 0; j < listView2.Items.Count && j < sessions.Length; j++)
             {
-                Font font = new Font(listView2.Font, sessions[j] == sessidcurrent ? FontStyle.Bold : FontStyle.Regular);
+                Font font = sessions[j] == sessidcurrent ? sessionFont : listView2.Font;
                 foreach (ListViewItem.ListViewSubItem sub in listView2.Items[j].SubItems) sub.Font = font;
             }
         }
@@ -222,7 +224,7 @@ namespace HRV2
                 g.Clear(Color.White);
                 g.DrawLine(Pens.Gray, 10, 310, 500, 310);
                 g.DrawLine(Pens.Gray, 10, 310, 10, 0);
-                g.DrawString("RR (ms)", new Font("Arial", 7.0f), Brushes.Black, 15, 5);
+                using (Font font = new Font("Arial", 7.0f)) g.DrawString("RR (ms)", font, Brushes.Black, 15, 5);
                 for (int i = 1; i < SampleCount; i++)
                     g.DrawLine(Pens.Green, 10 + (i - 1) * step, 310 - (float)ParseToDouble(lines[i - 1]) / 6,
                         10 + i * step, 310 - (float)ParseToDouble(lines[i]) / 6);
@@ -239,9 +241,11 @@ namespace HRV2
 
         private void buttonImportFile_Click(object sender, EventArgs e)
         {
-            OpenFileDialog dialog = new OpenFileDialog();
-            if (dialog.ShowDialog() != DialogResult.OK) return;
-            _importfilename = dialog.FileName;
+            using (OpenFileDialog dialog = new OpenFileDialog())
+            {
+                if (dialog.ShowDialog() != DialogResult.OK) return;
+                _importfilename = dialog.FileName;
+            }
             ImportRecording();
         }
 
@@ -252,11 +256,13 @@ namespace HRV2
             string caption = "Import";
             string notime = "Choose the hour and the minute of the recording.";
             string exists = "The recording " + filename + " already exists.";
+            string tooshort = "The file " + _importfilename + " holds fewer than " + SampleCount + " intervals.";
             if (myDict.Read("Selected", "Languages") == "Ru")
             {
                 caption = "Импорт";
                 notime = "Выберите час и минуту записи.";
                 exists = "Запись " + filename + " уже существует.";
+                tooshort = "В файле " + _importfilename + " меньше " + SampleCount + " интервалов.";
             }
             if (hoursToken == "HH" || minutesToken == "MM")
             {
@@ -269,6 +275,11 @@ namespace HRV2
                 return;
             }
             byte[] buffers = File.ReadAllBytes(_importfilename);
+            if (buffers.Length < 2 * SampleCount)
+            {
+                MessageBox.Show(tooshort, caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
+            }
             string[] lines = new string[SampleCount];
             for (int i = 0; i < SampleCount; i++)
             {

@@ -465,7 +465,7 @@ namespace HRV2
                     MessageBox.Show("Имя пациента " + labelIdPatientNumber.Text + " должно быть указано.", "Запись пациента", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            get1 = get1 + textBoxGivenName.Text + "^";
+            get1 = get1 + textBoxGivenName.Text.Replace('^', ' ') + "^";
             if (textBoxFamilyName.Text == "")
             {
                 if (myDict.Read("Selected", "Languages") == "En")
@@ -474,7 +474,7 @@ namespace HRV2
                     MessageBox.Show("Фамилия пациента " + labelIdPatientNumber.Text + " должна быть указана.", "Запись пациента", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            get1 = get1 + textBoxFamilyName.Text + "^";
+            get1 = get1 + textBoxFamilyName.Text.Replace('^', ' ') + "^";
             if (textBoxYearOfBirth.Text == "")
             {
                 if (myDict.Read("Selected", "Languages") == "En")
@@ -485,7 +485,7 @@ namespace HRV2
             }
             get1 = get1 + textBoxYearOfBirth.Text + "^";
             get1 = get1 + "^";
-            get1 = get1 + richTextBoxComments.Text;
+            get1 = get1 + richTextBoxComments.Text.Replace('^', ' ');
             get1 = get1.Replace('\n', '#');
             get1 = get1 + "^";
             get1 = get1 + comboBox1Patient.Text;

@@ -184,7 +184,7 @@ namespace HRV2
             labelPatientString.Text = p + st[1] + " " + st[2] + " (Id " + patientId + "), " + st[0];
             labelPatientString.Text += ", " + st[3];
             try
-            { labelPatientString.Text += ", " + st[5].Replace('#', ' ').Substring(0, 15) + "..."; }
+            { if (st[5] != "") labelPatientString.Text += ", " + (st[5].Length > 15 ? st[5].Replace('#', ' ').Substring(0, 15) + "..." : st[5].Replace('#', ' ')); }
             catch (Exception) { }
 
             ListViewFiles();
@@ -251,6 +251,7 @@ namespace HRV2
             if (forloadcomboInterval.Text == "") forloadcomboInterval.Text = int2session; 
             Intervalograms.Controls.Add(forloadcomboInterval);
             forloadcomboInterval.BringToFront();
+            forloadcomboInterval.SelectedValueChanged -= new EventHandler(this.comboInterval_Change);
             forloadcomboInterval.SelectedValueChanged += new EventHandler(this.comboInterval_Change);
 
             updown.Location = new Point(710, 326); updown.Width = 40;            
@@ -258,7 +259,9 @@ namespace HRV2
             if (coeff == "") coeff = "1";
 
             updown.Value = Convert.ToInt32(coeff);
+            updown.Click -= new EventHandler(this.updown_Click);
             updown.Click += new EventHandler(this.updown_Click);
+            updown.ValueChanged -= new EventHandler(this.updown_Click);
             updown.ValueChanged += new EventHandler(this.updown_Click); // Mono: the arrows raise no Click
 
             Intervalograms.Controls.Add(updown);
@@ -285,6 +288,7 @@ namespace HRV2
             if (myDict.Read("Selected", "Languages") == "Ru") forloadWrite.Text = "     Запись";
             forloadWrite.Font = new Font("Arial", 12);
             forloadWrite.BackColor = Color.LightGreen;
+            forloadWrite.Click -= new EventHandler(this.forloadWrite_Click);
             forloadWrite.Click += new EventHandler(this.forloadWrite_Click);
             Intervalograms.Controls.Add(forloadWrite);
             forloadWrite.BringToFront();
@@ -314,11 +318,13 @@ namespace HRV2
 
             oscillogramBox.Location = new Point(373, 368); oscillogramBox.Width = 690; oscillogramBox.Height = 80; oscillogramBox.BackColor = Color.AliceBlue; oscillogramBox.BorderStyle = BorderStyle.FixedSingle;
             Intervalograms.Controls.Add(oscillogramBox); oscillogramBox.BringToFront(); oscillogramBox.Visible = true;
+            oscillogramBox.Paint -= new System.Windows.Forms.PaintEventHandler(Osc_Paint);
             oscillogramBox.Paint += new System.Windows.Forms.PaintEventHandler(Osc_Paint);
 
             ecgBox.Location = new Point(373, 462); ecgBox.Width = 690; ecgBox.Height = 80; ecgBox.BackColor = Color.AliceBlue;
             ecgBox.BorderStyle = BorderStyle.FixedSingle;
             Intervalograms.Controls.Add(ecgBox); ecgBox.BringToFront(); ecgBox.Visible = true;
+            ecgBox.Paint -= new System.Windows.Forms.PaintEventHandler(Ecg_Paint);
             ecgBox.Paint += new System.Windows.Forms.PaintEventHandler(Ecg_Paint);
 
             Intervalograms.Invalidate();

@@ -104,6 +104,7 @@ namespace HRV2
             form.CancelButton = buttonCancel;
             DialogResult dialogResult = form.ShowDialog();
             value = textBox.Text;
+            form.Dispose();
             return dialogResult;
         }
 
@@ -121,7 +122,7 @@ namespace HRV2
         {
             if (InputBox("Edit", "Change max of scale to", ref _changescalest) == DialogResult.OK)
             {
-                _changescaleto = Convert.ToDouble(_changescalest);
+                _changescaleto = ParseToDouble(_changescalest);
                 pictureBoxFourierScales();
                 pictureBoxFourierGraph();
             }
@@ -129,6 +130,8 @@ namespace HRV2
 
         private void buttonRecalculate_Click(object sender, EventArgs e)
         {
+            if (listView2.SelectedItems.Count == 0)
+                return;
             _recalculate = 1;
             int numstolbec = -1;
             string stschet = labelIdPatientNumber.Text;
@@ -150,6 +153,9 @@ namespace HRV2
             {
                 System.Console.WriteLine("The file could not be read:");
                 System.Console.WriteLine(e1.Message);
+                MessageBox.Show("The file " + filename + " could not be read.", "Recalculate", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                _recalculate = 0;
+                return;
             }
             ToEqualDistance();
         }
@@ -157,10 +163,10 @@ namespace HRV2
         private void timer1_Tick(object sender, EventArgs e)
         {
             if (_show2lp == 1) _show2lp = 2;
-            if (_show2lp == 2) _show2lp = 3;
-            if (_show2lp == 3) _show2lp = 4;
-            if (_show2lp == 4) _show2lp = 5;
-            if (_show2lp == 5)
+            else if (_show2lp == 2) _show2lp = 3;
+            else if (_show2lp == 3) _show2lp = 4;
+            else if (_show2lp == 4) _show2lp = 5;
+            else if (_show2lp == 5)
             {
                 _show2lp = 0;
                 show2lastpictures();
@@ -397,7 +403,7 @@ namespace HRV2
                     RecordingControl.modeOfShow = 1;
                     EcgPaint();
                     Calc.couCardioInterval++;
-                    if (Calc.couCardioInterval == 5)
+                    if (Calc.couCardioInterval == 6)
                     {
                         RecordingControl.oldNameOfPatient = "xxxxxxxxxx";
                         for (i = 0; i < 5; i++)
@@ -579,6 +585,11 @@ namespace HRV2
             if (nameop == "")
             {
                 MessageBox.Show("Name on hrv-upload.example not defined", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            if (listView2.SelectedItems.Count == 0)
+            {
+                MessageBox.Show("Select a recording first.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
             var datestr = listView2.SelectedItems[0].SubItems[0].Text;
@@ -903,7 +914,8 @@ namespace HRV2
             ii = myDict.Read(ee, lselected);
             if (ii == "")
                 ii = ee;
-            labelIdPatientNumber.Text = ii;
+            if (labelIdPatientNumber.Text == "")
+                labelIdPatientNumber.Text = ii;
 
             ee = myDict.Read("labelIL", "En");
             ii = myDict.Read(ee, lselected);
@@ -987,7 +999,8 @@ namespace HRV2
             ii = myDict.Read(ee, lselected);
             if (ii == "")
                 ii = ee;
-            richTextBoxComments.Text = ii;
+            if (richTextBoxComments.Text == "")
+                richTextBoxComments.Text = ii;
 
             ee = myDict.Read("textBox1", "En");
             ii = myDict.Read(ee, lselected);

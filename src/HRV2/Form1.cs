@@ -46,7 +46,7 @@ namespace HRV2
                 var year = Convert.ToInt32(date1[0]);
                 var month = Convert.ToInt32(date1[1]);
                 var day = Convert.ToInt32(date1[2]);
-                var days = (year - year0) * 365 + month * 30 + day;
+                var days = (new DateTime(year, month, day) - new DateTime(year0, 1, 1)).Days;
                 var time2 = date1[3].Split(_colonchar);
                 var min = Convert.ToInt32(time2[0]);
                 var sec = Convert.ToInt32(time2[1]);
@@ -645,6 +645,7 @@ namespace HRV2
                 graph.DrawString(@"Stress Ind (x" + sstressind + ")", drawFont1, drawBrush1, x[xx] + 16, y[xx], drawFormat1);
             }
             graph.Dispose();
+            drawFont1.Dispose(); drawBrush1.Dispose(); drawBrush2.Dispose(); drawFormat1.Dispose(); drawFormat2.Dispose();
             LV2BackColor();
             LV2BackColor1Session();
         }

@@ -1,6 +1,8 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -98,6 +100,10 @@ namespace HRV2.Tests
                     h.Pump(400);
                 }
                 Assert.Equal(3, coefficient.Value);
+                object click = typeof(Control).GetField("ClickEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                EventHandlerList events = (EventHandlerList)typeof(Component).GetProperty("Events", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(h.Get<CheckBox>("forloadWrite"));
+                Assert.Single(events[click].GetInvocationList()); // Collect runs once a click, however often the tab was opened
             }
         }
 

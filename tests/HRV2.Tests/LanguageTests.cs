@@ -21,11 +21,12 @@ namespace HRV2.Tests
                 Assert.Equal("Ru", dict.Read("Selected", "Languages"));
                 h.Click("buttonAddNew");
                 h.Click("buttonSavePatient");
-                Assert.Equal("Пол пациента 1 должен быть указан.", h.Messages.Single());
                 h.Get<RadioButton>("radioL1").Checked = true;
                 h.Pump(100);
                 Assert.Equal(new[] { "Add new", "Search", "Delete", "Save" }, buttons.Select(b => h.Get<Button>(b).Text));
                 Assert.Equal("En", dict.Read("Selected", "Languages"));
+                h.Click("buttonSavePatient"); // the card keeps its patient's number
+                Assert.Equal(new[] { "Пол пациента 1 должен быть указан.", "Sex of Patient 1 must be specified." }, h.Messages);
             }
         }
     }

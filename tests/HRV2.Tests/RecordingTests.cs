@@ -40,7 +40,8 @@ namespace HRV2.Tests
                     "[Settings]\nPatients=1\n[Patients]\n1=Male^John^Smith^" + born + "^^first visit after a long break^\n");
                 foreach (string date in dates)
                     File.WriteAllLines(Path.Combine(folder, "Data", "1-" + date + ".dat"),
-                        (date.StartsWith("2023") ? Sine(0.25) : date.StartsWith("2022") ? Known() : Sine(0.1)).Select(v => v.ToString()));
+                        (date.StartsWith("2023") ? Sine(0.25) : date.StartsWith("2022") ? Known() : date.StartsWith("2026") ? Enumerable.Repeat(800, 300).ToArray()
+                            : Sine(0.1)).Select(v => v.ToString()));
             });
             h.Get<ListView>("listView1").Items[0].Selected = true;
             h.Pump(300);
@@ -90,18 +91,23 @@ namespace HRV2.Tests
         public void ChosenRecordingShowsItsGraphsScaleRecalculationAndSourceData()
         {
             string date = "2024-01-05-10" + Colon + "30";
-            using (FormHarness h = Open(1970, date))
+            using (FormHarness h = Open(1970, date, "2026-01-05-10" + Colon + "30"))
             {
                 ClickCell(h, 0, 0);
                 Assert.StartsWith("StressInd = ", h.Get<Label>("labelline3").Text);
                 Assert.False(h.Get<CheckBox>("checkBoxTP").Visible);
                 Assert.False(h.Get<PictureBox>("oscillogramBox").Visible);
                 string before = string.Join("^", Values(date));
+                h.InputText = "1.2.3";
+                h.Click("buttonChangeScale");
+                Assert.Equal(0.0, h.Get<double>("_changescaleto"));
                 h.InputText = "500";
                 h.Click("buttonChangeScale");
                 Assert.Equal(500.0, h.Get<double>("_changescaleto"));
                 h.Click("buttonRecalculate");
                 Assert.Equal(before, string.Join("^", Values(date)));
+                h.Get<ListView>("listView2").Items[0].Selected = false;
+                h.Click("buttonRecalculate");
                 h.Click("buttonSourceData");
                 Assert.True(h.Get<Button>("buttonData").Visible);
                 h.Click("buttonData");
@@ -109,6 +115,8 @@ namespace HRV2.Tests
                 h.Click("buttonResetSelection");
                 Assert.Equal("", h.Get<string>("fileselected"));
                 Assert.True(h.Get<CheckBox>("checkBoxTP").Visible);
+                ClickCell(h, 1, 0); // a recording of equal intervals: no VLF, LF or HF
+                Assert.StartsWith("StressInd = ", h.Get<Label>("labelline3").Text);
                 Assert.Empty(h.Messages);
                 Assert.Empty(h.Errors);
             }
@@ -144,8 +152,19 @@ namespace HRV2.Tests
                 File.WriteAllText("Data/1-2025-02-10-11" + Colon + "45.dat", "kept");
                 h.Call("ImportRecording");
                 Assert.Equal("kept", File.ReadAllText("Data/1-2025-02-10-11" + Colon + "45.dat"));
+                File.WriteAllBytes("short.bin", new byte[598]);
+                h.Set("_importfilename", Path.GetFullPath("short.bin"));
+                h.Get<DateTimePicker>("dateTimePickerRecord").Value = new DateTime(2025, 2, 11);
+                h.Call("ImportRecording");
+                Assert.False(File.Exists("Data/1-2025-02-11-11" + Colon + "45.dat"));
+
+                File.Delete("Export/e-1-" + date + ".dat");
+                File.Delete("Data/1-" + date + ".dat");
+                h.Click("buttonExportFile");
+                Assert.False(File.Exists("Export/e-1-" + date + ".dat"));
                 Assert.Equal(new[] { "File 1-" + date + ".dat exported to the directory Export", "Choose the hour and the minute of the recording.",
-                    "The recording 1-2025-02-10-11" + Colon + "45.dat already exists." }, h.Messages.ToArray());
+                    "The recording 1-2025-02-10-11" + Colon + "45.dat already exists.", "The file " + Path.GetFullPath("short.bin") +
+                    " holds fewer than 300 intervals.", "The file 1-" + date + ".dat could not be read." }, h.Messages.ToArray());
             }
         }
 

@@ -35,20 +35,21 @@ namespace HRV2.Tests
                 h.Call("listView1_DoubleClick", null, EventArgs.Empty);
                 h.Pump(800);
                 ListViewItem row = h.Get<ListView>("listView2").Items[0];
-                row.Selected = true;
                 TabControl tabs = h.Get<TabControl>("tabControl1");
                 tabs.SelectedTab = tabs.TabPages["Home"];
                 h.Click("buttonSendToOP");
-                Assert.Equal("Name on hrv-upload.example not defined", h.Messages.Single());
-                Assert.False(File.Exists(store));
-
                 h.Get<TextBox>("textNameOP").Text = "Clinic A";
                 h.Click("buttonSendToOP");
-                for (int i = 0; i < 50 && h.Messages.Count < 2; i++) h.Pump(100);
+                Assert.Equal(new[] { "Name on hrv-upload.example not defined", "Select a recording first." }, h.Messages);
+                Assert.False(File.Exists(store));
+
+                row.Selected = true;
+                h.Click("buttonSendToOP");
+                for (int i = 0; i < 50 && h.Messages.Count < 3; i++) h.Pump(100);
                 string stored = string.Join("\t", "Clinic A", "20240105", row.SubItems[1].Text, row.SubItems[2].Text,
                     row.SubItems[3].Text, row.SubItems[4].Text, "44", row.SubItems[10].Text);
                 Assert.Equal(stored, File.ReadAllLines(store).Single());
-                Assert.Equal("Server reply: " + stored, h.Messages[1]);
+                Assert.Equal("Server reply: " + stored, h.Messages[2]);
             }
         }
     }
