@@ -184,7 +184,7 @@ namespace HRV2
             labelPatientString.Text = p + st[1] + " " + st[2] + " (Id " + patientId + "), " + st[0];
             labelPatientString.Text += ", " + st[3];
             try
-            { if (st[5] != "") labelPatientString.Text += ", " + (st[5].Length > 15 ? st[5].Replace('#', ' ').Substring(0, 15) + "..." : st[5].Replace('#', ' ')); }
+            { string note = st[5].Replace('#', ' '); if (note != "") labelPatientString.Text += ", " + (note.Length > 15 ? note.Substring(0, 15) + "..." : note); }
             catch (Exception) { }
 
             ListViewFiles();
