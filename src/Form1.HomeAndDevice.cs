@@ -391,7 +391,7 @@ namespace HRV2
         public void counterOfInterval()
         {
             int i;
-            if (Calc.couCardioInterval < 300 && RecordingControl.flagReadUSBData && RecordingControl.startCollectionCardioIntervals)
+            if (Calc.couCardioInterval < SampleCount && RecordingControl.flagReadUSBData && RecordingControl.startCollectionCardioIntervals)
             {
                 RecordingControl.flagReadUSBData = false;
                 if (Calc.newCardInterv > 300 && Calc.newCardInterv < 1800)
@@ -427,7 +427,7 @@ namespace HRV2
                 if (myDict.Read("Selected", "Languages") == "Ru")
                     forloadlabelPU.Text = "Пульс = " + _pulse.ToString();
             }
-            if (Calc.couCardioInterval == 300)
+            if (Calc.couCardioInterval == SampleCount)
             {
                 RecordingControl.startCollectionCardioIntervals = false;
                 Calc.couCardioInterval = 0;

@@ -9,7 +9,6 @@ namespace HRV2
     public partial class Form1 : Form
     {
         private static int SampleCount = 300;
-        private static int sampleCount = 300;
         private static string _colon = "\uA789";
         private static char[] _colonchararray = _colon.ToCharArray();
         private string fileselected = "";

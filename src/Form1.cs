@@ -232,8 +232,8 @@ namespace HRV2
         private double indTensionLow = 0.65;
         private double indTensionVeryLow = 0.35;
         private double indTensionVeryVeryLow = 0.15;
-        private double angularFrequency = 2 * Math.PI / sampleCount;
-        private Complex[] complexSamples = new Complex[300];
+        private double angularFrequency = 2 * Math.PI / SampleCount;
+        private Complex[] complexSamples = new Complex[SampleCount];
         private Complex[] buffer = new Complex[SampleCount];
         private double[] frequencyscale = new double[SampleCount];
         private int ticks1max = 1;
