@@ -311,23 +311,23 @@ namespace HRV2
             i = 0;
             do
             {
-                n = (long)writeBuf[k];
+                n = writeBuf[k];
                 n = n * 256;
                 n = n + writeBuf[(k + 1)];
                 k = k + 2;
-                oscil.arrDataChannal[i] = (int)n;
-                if (oscil.arrDataChannal[5] > 200)
+                oscil.arrDataChannel[i] = (int)n;
+                if (oscil.arrDataChannel[5] > 200)
                     oscil.TempCounter1 = oscil.TempCounter1 + 1;
-                if ((oscil.arrDataChannal[7] > 0) && (oscil.arrDataChannal[0] > 400) && (RecordingControl.couBytes == 20))
+                if ((oscil.arrDataChannel[7] > 0) && (oscil.arrDataChannel[0] > 400) && (RecordingControl.couBytes == 20))
                 {
                     RecordingControl.couBytes = 0;
                     RecordingControl.flagReadUSBData = true;
-                    pomData1 = (double)oscil.arrDataChannal[0];
+                    pomData1 = oscil.arrDataChannel[0];
                     pomData1 = pomData1 / 1000;
                     pomData1 = (1 / pomData1) * 60;
-                    Calc.rhitm = (int)pomData1;
+                    Calc.pulse = (int)pomData1;
                     Calc.oldCardInterv = Calc.newCardInterv;
-                    Calc.newCardInterv = oscil.arrDataChannal[0];
+                    Calc.newCardInterv = oscil.arrDataChannel[0];
                     pomData1 = Calc.oldCardInterv - Calc.newCardInterv;
                     if (pomData1 < 0)
                         pomData1 = -pomData1;
@@ -350,17 +350,17 @@ namespace HRV2
             if (RecordingControl.kindECG == 1)
                 oscil.arrData[i] = oscil.TempCounter2;
             if (RecordingControl.kindECG == 2)
-                oscil.arrData[i] = oscil.arrDataChannal[4] / 2;
+                oscil.arrData[i] = oscil.arrDataChannel[4] / 2;
             if (forloadWrite.Checked && (Calc.couCardioInterval > 50))
             {
-                oscsssm = oscsssm + 1;
-                if (oscsssm < oscsss.Length)
+                oscSampleIndex = oscSampleIndex + 1;
+                if (oscSampleIndex < oscSamples.Length)
                 {
-                    oscsss[oscsssm] = oscil.arrData[i].ToString();
+                    oscSamples[oscSampleIndex] = oscil.arrData[i].ToString();
                 }
             }
-            if (oscil.arrData[i] > oscMin)
-                oscMin = oscil.arrData[i];
+            if (oscil.arrData[i] > oscMax)
+                oscMax = oscil.arrData[i];
             oscInvalidate();
             oscil.TempCounter2 = 0;
             trigger1 = 0;
@@ -396,8 +396,8 @@ namespace HRV2
                 RecordingControl.flagReadUSBData = false;
                 if (Calc.newCardInterv > 300 && Calc.newCardInterv < 1800)
                 {
-                    Calc.arrIntervalData[Calc.couCardioInterval] = oscil.arrDataChannal[0];
-                    _interval = oscil.arrDataChannal[0];
+                    Calc.arrIntervalData[Calc.couCardioInterval] = oscil.arrDataChannel[0];
+                    _interval = oscil.arrDataChannel[0];
                     _totaltime = _totaltime + _interval;
                     _pulse = 1000.0 / _interval * 60;
                     RecordingControl.modeOfShow = 1;
@@ -432,11 +432,11 @@ namespace HRV2
                 RecordingControl.startCollectionCardioIntervals = false;
                 Calc.couCardioInterval = 0;
                 forloadWrite.Checked = false;
-                writeFileWithCardioInterwal();
+                writeFileWithCardioIntervals();
             }
         }
 
-        public void writeFileWithCardioInterwal()
+        public void writeFileWithCardioIntervals()
         {
             string stschet = labelIdPatientNumber.Text;
             string[] stgoda = forloadtextToday.Text.Split('-');
@@ -449,7 +449,7 @@ namespace HRV2
                 iintervals++;
             }
             stroka.Close();
-            System.IO.File.WriteAllLines("Data/o-" + filename, oscsss);
+            System.IO.File.WriteAllLines("Data/o-" + filename, oscSamples);
             System.Media.SystemSounds.Beep.Play();
             System.Media.SystemSounds.Beep.Play();
             System.Media.SystemSounds.Beep.Play();

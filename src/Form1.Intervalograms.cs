@@ -358,11 +358,11 @@ namespace HRV2
         {
             if (ecggraphics == null) ecggraphics = ecgBox.CreateGraphics();
             if (Calc.couCardioInterval == 0) ecggraphics.Clear(Color.AliceBlue);
-            double maxiWidth = 400f;
-            double maxiHeigth = 1200f;
-            rrIntervals[Calc.couCardioInterval] = (double)Calc.arrIntervalData[Calc.couCardioInterval] - maxiWidth;
+            double minimum = 400;
+            double maximum = 1200;
+            rrIntervals[Calc.couCardioInterval] = Calc.arrIntervalData[Calc.couCardioInterval] - minimum;
             if (rrIntervals[Calc.couCardioInterval] < 0) rrIntervals[Calc.couCardioInterval] = 0;
-            double dif = maxiHeigth - maxiWidth;
+            double dif = maximum - minimum;
             dif = 80 / dif;
             int z = Convert.ToInt32(updown.Value);
             int x = Calc.couCardioInterval * 2;
@@ -373,7 +373,7 @@ namespace HRV2
 
         private void forloadWrite_Click(object sender, EventArgs e)
         {
-            oscsssm = 0; _pulse = 0;
+            oscSampleIndex = 0; _pulse = 0;
             if (forloadWrite.Checked)
             {
                 forloadtextToday.Text = DateTime.Now.ToString("yyyy-MM-dd-HH-mm");

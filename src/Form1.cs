@@ -47,7 +47,7 @@ namespace HRV2
         private double _changescaleto;
         private int _recalculate;
         private int trigger1;
-        private int oscMin;
+        private int oscMax;
         private Graphics oscgraphics;
         private double _interval;
         private double _totaltime;
@@ -238,8 +238,8 @@ namespace HRV2
         private double[] frequencyscale = new double[SampleCount];
         private int ticks1max = 1;
         private string _changescalest = "0";
-        private string[] oscsss = new string[1000];
-        private int oscsssm = -1;
+        private string[] oscSamples = new string[1000];
+        private int oscSampleIndex = -1;
         private string _importfilename = "";
         private IniFile myDict = new IniFile("Dict.ini");
         private char _colonchar = _colonchararray[0];

@@ -14,7 +14,7 @@ namespace HRV2
     public static class oscil
     {
         public static int[] arrData = new int[1000];
-        public static int[] arrDataChannal = new int[8];
+        public static int[] arrDataChannel = new int[8];
         public static int couPoint;
         public static int TempCounter1;
         public static int TempCounter2;
@@ -26,7 +26,7 @@ namespace HRV2
         public static int couCardioInterval;
         public static int newCardInterv;
         public static int oldCardInterv;
-        public static int rhitm;
+        public static int pulse;
     }
 
     public static class inOutData
