@@ -56,7 +56,7 @@ namespace HRV2
             int[] _vector = new int[SampleCount];
             byte[] buffers = new byte[2 * SampleCount];
             int i = -1;
-            string datanamee;
+            string exportname;
             try {
                 using (StreamReader sr = new StreamReader("Data/" + fileselected)) {
                     string line;
@@ -71,13 +71,12 @@ namespace HRV2
                 MessageBox.Show("The file " + fileselected + " could not be read.", "Export", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
-            datanamee = "Export/e-" + fileselected;
-            i = 0;
+            exportname = "Export/e-" + fileselected;
             for (i = 0; i < SampleCount; i++) {
                 buffers[i*2] = (byte)(_vector[i] / 256);
                 buffers[i*2+1] = (byte)(_vector[i] % 256);
             }
-            using (FileStream streambuffer = new FileStream(datanamee, FileMode.OpenOrCreate)) {
+            using (FileStream streambuffer = new FileStream(exportname, FileMode.OpenOrCreate)) {
                 streambuffer.Write(buffers, 0, 2*SampleCount);
             }
             MessageBox.Show("File " + fileselected + " exported to the directory Export", "Export", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -188,7 +187,6 @@ namespace HRV2
             LF = ParseToDouble(lineparameters[2]);
             HF = ParseToDouble(lineparameters[3]);
 
-            int ix22, ix221, ix2212;
             int ix0 = 0, ix1 = 0, iy0 = 0, iy1 = 0;
 
             for (i = 3; i < N - 3; i++) {
@@ -256,12 +254,8 @@ namespace HRV2
 
                 for (i = 3; i < SampleCount - 2; i++) // line draw
                 {
-                    ix2212 = (int)(Math.Round(i * fharm / 0.001, 0));
-                    ix221 = (int)(Math.Round((i - 1) * fharm / 0.001, 0));
-
-                    ix22 = ix2212;
-                    ix1 = ix22 + 10;
-                    ix0 = ix221 + 10;
+                    ix1 = (int)(Math.Round(i * fharm / 0.001, 0)) + 10;
+                    ix0 = (int)(Math.Round((i - 1) * fharm / 0.001, 0)) + 10;
 
                     iy1 = 320 - (int)(Math.Round(vectorSmoothed[i] * koef,0));
                     iy0 = 320 - (int)(Math.Round(vectorSmoothed[i-1] * koef,0));
@@ -287,10 +281,10 @@ namespace HRV2
             Graphics g1 = pictureBoxCircle.CreateGraphics(); // Our Graphics
 
             // Colors, the same order of colors as vals
-            SolidBrush[] brushhs = new SolidBrush[3];
-            brushhs[0] = new SolidBrush(Color.Aqua);
-            brushhs[1] = new SolidBrush(Color.Pink);
-            brushhs[2] = new SolidBrush(Color.LightGreen);
+            SolidBrush[] pieBrushes = new SolidBrush[3];
+            pieBrushes[0] = new SolidBrush(Color.Aqua);
+            pieBrushes[1] = new SolidBrush(Color.Pink);
+            pieBrushes[2] = new SolidBrush(Color.LightGreen);
 
             // Sum of all Values
             Decimal total = 0.0M;
@@ -307,7 +301,7 @@ namespace HRV2
                 // Calculate start and end angle for the current value
                 curValue = startAngle;
                 startAngle = (Single)(runningTotal / total) * 360;
-                g1.FillPie(brushhs[i], 0, 0, pictureBoxCircle.Width, pictureBoxCircle.Height, curValue + 180, startAngle - curValue);
+                g1.FillPie(pieBrushes[i], 0, 0, pictureBoxCircle.Width, pictureBoxCircle.Height, curValue + 180, startAngle - curValue);
             }
 
             double total2 = VLF + LF + HF;
@@ -323,7 +317,7 @@ namespace HRV2
 
             g1.Dispose();
 
-            foreach (SolidBrush brusha in brushhs) {
+            foreach (SolidBrush brusha in pieBrushes) {
                 brusha.Dispose();
             }
 
@@ -336,33 +330,33 @@ namespace HRV2
             SolidBrush brushpb = new SolidBrush(Color.Gainsboro);
             gm.FillPolygon(brushpb, curvePoints);
 
-            string xx0 = dataIni.Read("f-" + fileselected, "CalculatedParameters");
-            string[] xx0d = xx0.Split('|');
-            string[] yy0 = xx0d[2].Split('^');
+            string calculated = dataIni.Read("f-" + fileselected, "CalculatedParameters");
+            string[] calculatedparts = calculated.Split('|');
+            string[] histogramvalues = calculatedparts[2].Split('^');
 
-            double[] Mah = new double[30]; for (i = 0; i < 30; i++) { Mah[i] = 0.0; }
+            double[] histogram = new double[30]; for (i = 0; i < 30; i++) { histogram[i] = 0.0; }
 
-            double maxMah = 0.0;
+            double maxHistogram = 0.0;
             for (int ui = 0; ui < 30; ui++) {
-                Mah[ui] = ParseToDouble(yy0[ui]);
-                if (Mah[ui] > maxMah) { maxMah = Mah[ui]; }
+                histogram[ui] = ParseToDouble(histogramvalues[ui]);
+                if (histogram[ui] > maxHistogram) { maxHistogram = histogram[ui]; }
             }
-            double KZo = 100.0 / maxMah;
+            double koefHisto = 100.0 / maxHistogram;
 
             int mx = -1;
             int mxh;
             for (i = 0; i < 30; i++) {
-                mxh = (int)(Mah[i] * KZo);
+                mxh = (int)(histogram[i] * koefHisto);
                 for (uint mxy = 1; mxy < 9; mxy++) {
                     mx += 1;
                     gm.DrawLine(Pens.Blue, mx, 140, mx, 140 - mxh);
                 }
             }
 
-            string[] xx00 = xx0d[1].Split('^');
-            string strMo = xx00[0];
-            string strAMo = xx00[1];
-            string strmaxdnm = xx00[2];
+            string[] histoparameters = calculatedparts[1].Split('^');
+            string strMo = histoparameters[0];
+            string strAMo = histoparameters[1];
+            string strmaxdnm = histoparameters[2];
 
             double duMo = ParseToDouble(strMo);
             double duAMo = Math.Round(ParseToDouble(strAMo),1);
@@ -399,17 +393,14 @@ namespace HRV2
             }
             g11.Dispose();
 
-            string xx = dataIni.Read("f-" + fileselected, "CalculatedParameters");
-            string[] xxd = xx.Split('|');
-            string[] xx60 = xxd[1].Split('^');
-            double Mo2 = ParseToDouble(xx60[0]);
-            double AMo2 = ParseToDouble(xx60[1]);
-            double ZOtprint2 = ParseToDouble(xx60[2]);
+            double Mo2 = ParseToDouble(histoparameters[0]);
+            double AMo2 = ParseToDouble(histoparameters[1]);
+            double MxDMn2 = ParseToDouble(histoparameters[2]);
 
             if (Mo2 == 0.0) { Mo2 = 1.0; }
-            if (ZOtprint2 == 0.0) { ZOtprint2 = 1.0; }
+            if (MxDMn2 == 0.0) { MxDMn2 = 1.0; }
 
-            double IndStress = AMo2 / (2.0 * Mo2 * ZOtprint2);
+            double IndStress = AMo2 / (2.0 * Mo2 * MxDMn2);
 
             //min = 0, max = 3000 norma 800 - 3000
             float w, w1, w2;
@@ -420,8 +411,8 @@ namespace HRV2
             w2 = (float)(w * 3000.0 / 3000.0);
 
             g1 = pictureBoxLine1.CreateGraphics();
-            double PowVit3 = Math.Round(TP, 1);
-            int ixpos = (int)(w / 3000.0f * PowVit3);
+            double PowVit = Math.Round(TP, 1);
+            int ixpos = (int)(w / 3000.0f * PowVit);
             if (ixpos > w) { ixpos = (int)(w - 5.0f); }
             brush1 = new SolidBrush(Color.Red);
             g1.FillRectangle(brush1, 0.0f, 0, w1, 10.0f);
@@ -434,19 +425,18 @@ namespace HRV2
             g1.DrawLine(Pens.Black, ixpos - 2, 13, ixpos + 2, 13);
             g1.DrawLine(Pens.Black, ixpos - 3, 14, ixpos + 3, 14);
             g1.DrawLine(Pens.Black, ixpos - 4, 15, ixpos + 4, 15);
-            labelline1.Text = "Pow Vitality = " + PowVit3.ToString();
+            labelline1.Text = "Pow Vitality = " + PowVit.ToString();
             labelline1n.Text = "Norm: 800 - 3000";
             g1.Dispose();
 
             //min = 0, max = 20
             g1 = pictureBoxLine2.CreateGraphics();
 
-            xx60 = xxd[0].Split('^');
-            TP = ParseToDouble(xx60[0]);
-            ParseToDouble(xx60[1]);
-            ParseToDouble(xx60[2]);
-            ParseToDouble(xx60[3]);
-            double LFHF2 = ParseToDouble(xx60[4]);
+            TP = ParseToDouble(lineparameters[0]);
+            ParseToDouble(lineparameters[1]);
+            ParseToDouble(lineparameters[2]);
+            ParseToDouble(lineparameters[3]);
+            double LFHF2 = ParseToDouble(lineparameters[4]);
 
             LFHF2 = Math.Round(LFHF2, 1);
 
@@ -476,7 +466,7 @@ namespace HRV2
 
             g1 = pictureBoxLine3.CreateGraphics();
             IndStress = Math.Round(IndStress, 1);
-            float IndStress1 = (float)(w * (double)IndStress / 500.0);
+            float IndStress1 = (float)(w * IndStress / 500.0);
             if (IndStress1 > w) { IndStress1 = w - 5.0f; }
 
             brush1 = new SolidBrush(Color.Red);
@@ -498,8 +488,8 @@ namespace HRV2
 
             w1 = (float)(w * 30.0 / 100.0);
             w2 = (float)(w * 50.0 / 100.0);
-            float hf5ch = (float)(AMo2*w / 100.0);
-            if (hf5ch > w) { hf5ch = w - 5.0f; }
+            float AMo1 = (float)(AMo2*w / 100.0);
+            if (AMo1 > w) { AMo1 = w - 5.0f; }
 
             g1 = pictureBoxLine4.CreateGraphics();
             brush1 = new SolidBrush(Color.Red);
@@ -508,11 +498,11 @@ namespace HRV2
             g1.FillRectangle(brush1, w1, 0, w2, 10.0f);
             brush1 = new SolidBrush(Color.Red);
             g1.FillRectangle(brush1, w2, 0, w, 10.0f);
-            g1.DrawLine(Pens.Black, hf5ch - 0, 11, hf5ch + 0, 12);
-            g1.DrawLine(Pens.Black, hf5ch - 1, 12, hf5ch + 1, 12);
-            g1.DrawLine(Pens.Black, hf5ch - 2, 13, hf5ch + 2, 13);
-            g1.DrawLine(Pens.Black, hf5ch - 3, 14, hf5ch + 3, 14);
-            g1.DrawLine(Pens.Black, hf5ch - 4, 15, hf5ch + 4, 15);
+            g1.DrawLine(Pens.Black, AMo1 - 0, 11, AMo1 + 0, 12);
+            g1.DrawLine(Pens.Black, AMo1 - 1, 12, AMo1 + 1, 12);
+            g1.DrawLine(Pens.Black, AMo1 - 2, 13, AMo1 + 2, 13);
+            g1.DrawLine(Pens.Black, AMo1 - 3, 14, AMo1 + 3, 14);
+            g1.DrawLine(Pens.Black, AMo1 - 4, 15, AMo1 + 4, 15);
             AMo2 = Math.Round(AMo2, 1);
             labelline4.Text = "CostAdapt = " + AMo2.ToString();
             labelline4n.Text = "Norm: 30 - 50";
@@ -624,7 +614,7 @@ namespace HRV2
                 return;
             }
             int i = 0;
-            int e2;
+            int lastnumber;
             for (i = 0; i < listView1.Items.Count; i++) {
                 string r1 = listView1.Items[i].SubItems[0].Text;
                 string r2 = listView1.Items[i].SubItems[7].Text;
@@ -649,8 +639,8 @@ namespace HRV2
                     dataIni.DeleteKey(r1, "Patients");
                 }
             }
-            e2 = Convert.ToInt32(dataIni.Read("LastNumber", "Folders"));
-            for (i = 1; i <= e2; i++) {
+            lastnumber = Convert.ToInt32(dataIni.Read("LastNumber", "Folders"));
+            for (i = 1; i <= lastnumber; i++) {
                 string r1 = i.ToString();
                 if (dataIni.Read(r1, "Folders") == foldername) {
                     dataIni.DeleteKey(r1, "Folders");
