@@ -65,7 +65,7 @@ namespace HRV2
             var delta = dataIni.Read("Interval", "Settings");
             if (delta == "") { delta = "10"; }
             var delta1 = Convert.ToInt32(delta) - 1;
-            var sessid = 0; ;
+            var sessid = 0;
             sessions = new int[itemscount];
             for (int j = 0; j < itemscount; j++)
             {
@@ -185,17 +185,17 @@ namespace HRV2
                 }
             }
             graph.DrawString(@"Power (ms^2)", drawFont1, drawBrush1, 5, 15, drawFormat1);
-            var maxAge1 = (int)(maxTp / 10.0);
-            string maxt = maxAge1.ToString();
-            string maxt2 = (2 * maxAge1).ToString();
-            string maxt3 = (3 * maxAge1).ToString();
-            string maxt4 = (4 * maxAge1).ToString();
-            string maxt5 = (5 * maxAge1).ToString();
-            string maxt6 = (6 * maxAge1).ToString();
-            string maxt7 = (7 * maxAge1).ToString();
-            string maxt8 = (8 * maxAge1).ToString();
-            string maxt9 = (9 * maxAge1).ToString();
-            string maxt10 = (10 * maxAge1).ToString();
+            var tpStep = (int)(maxTp / 10.0);
+            string maxt = tpStep.ToString();
+            string maxt2 = (2 * tpStep).ToString();
+            string maxt3 = (3 * tpStep).ToString();
+            string maxt4 = (4 * tpStep).ToString();
+            string maxt5 = (5 * tpStep).ToString();
+            string maxt6 = (6 * tpStep).ToString();
+            string maxt7 = (7 * tpStep).ToString();
+            string maxt8 = (8 * tpStep).ToString();
+            string maxt9 = (9 * tpStep).ToString();
+            string maxt10 = (10 * tpStep).ToString();
             graph.DrawLine(Pens.Black, 5, 250, 5, 50);
             graph.DrawLine(Pens.Black, 5, 230, 10, 230);
             graph.DrawLine(Pens.Black, 5, 210, 10, 210);
@@ -237,18 +237,18 @@ namespace HRV2
             string mAge = "0";
             string mIC = "0";
             string mMo = "0";
-            string mAM0 = "0";
+            string mAMo = "0";
             string mMx = "0";
             ii = 0;
             for (int j = 0; j < itemscount; j++)
             {
                 if ((sessions[j] == sessidcurrent))
                 {
-                    var jjx = dates[j];
-                    var test = "";
+                    var date = dates[j];
+                    var found = "";
                     for (int i = 0; i < itemscount; i++)
                     {
-                        if ((listView2.Items[i].SubItems[0].Text == jjx))
+                        if ((listView2.Items[i].SubItems[0].Text == date))
                         {
                             mTp = listView2.Items[i].SubItems[1].Text;
                             mVLF = listView2.Items[i].SubItems[2].Text;
@@ -257,16 +257,16 @@ namespace HRV2
                             mLFHF = listView2.Items[i].SubItems[5].Text;
                             mIC = listView2.Items[i].SubItems[6].Text;
                             mMo = listView2.Items[i].SubItems[7].Text;
-                            mAM0 = listView2.Items[i].SubItems[8].Text;
+                            mAMo = listView2.Items[i].SubItems[8].Text;
                             mMx = listView2.Items[i].SubItems[9].Text;
                             mAge = listView2.Items[i].SubItems[12].Text;
-                            test = "Y";
+                            found = "Y";
                             break;
                         }
                     }
-                    if (test != "")
+                    if (found != "")
                     {
-                        var time2 = jjx.Split('-')[3].Split(_colonchar);
+                        var time2 = date.Split('-')[3].Split(_colonchar);
                         var hh1 = Convert.ToInt32(time2[0]);
                         var min1 = Convert.ToInt32(time2[1]);
                         aa = pp0[j];
@@ -415,7 +415,7 @@ namespace HRV2
                         }
                         if (checkBoxAMo.Checked)
                         {
-                            pp = (int)(ParseToDouble(mAM0) * 200.0 / maxAMo);
+                            pp = (int)(ParseToDouble(mAMo) * 200.0 / maxAMo);
                             maxt91[ii] = pp;
                             if (checkBoxAMo.Checked)
                             {
@@ -447,12 +447,9 @@ namespace HRV2
                         }
                         if (checkBoxInd.Checked)
                         {
-                            var x1Am0 = mAM0;
-                            var x1Mo = mMo;
-                            var x1Mx = mMx;
-                            var y1Am0 = ParseToDouble(x1Am0);
-                            var y1Mo = ParseToDouble(x1Mo);
-                            var y1Mx = ParseToDouble(x1Mx);
+                            var y1Am0 = ParseToDouble(mAMo);
+                            var y1Mo = ParseToDouble(mMo);
+                            var y1Mx = ParseToDouble(mMx);
                             var pp1 = (int)((y1Am0 / (2 * y1Mo * y1Mx)) * 200.0 / maxStressInd);
                             maxt121[ii] = pp1;
                             if (checkBoxInd.Checked)

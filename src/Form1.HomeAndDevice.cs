@@ -133,10 +133,10 @@ namespace HRV2
             if (listView2.SelectedItems.Count == 0)
                 return;
             _recalculate = 1;
-            int numstolbec = -1;
-            string stschet = labelIdPatientNumber.Text;
-            string stguid = listView2.SelectedItems[0].Text;
-            filename = stschet + "-" + stguid + ".dat";
+            int numline = -1;
+            string stpatientid = labelIdPatientNumber.Text;
+            string stdate = listView2.SelectedItems[0].Text;
+            filename = stpatientid + "-" + stdate + ".dat";
             try
             {
                 using (System.IO.StreamReader sr = new System.IO.StreamReader("Data/" + filename))
@@ -144,8 +144,8 @@ namespace HRV2
                     string _line;
                     while ((_line = sr.ReadLine()) != null)
                     {
-                        numstolbec++;
-                        arrintervals[numstolbec] = Convert.ToInt32(_line);
+                        numline++;
+                        arrintervals[numline] = Convert.ToInt32(_line);
                     }
                 }
             }
@@ -438,17 +438,17 @@ namespace HRV2
 
         public void writeFileWithCardioIntervals()
         {
-            string stschet = labelIdPatientNumber.Text;
-            string[] stgoda = forloadtextToday.Text.Split('-');
-            filename = stschet + "-" + stgoda[0] + "-" + stgoda[1] + "-" + stgoda[2] + "-" + stgoda[3] + _colon + stgoda[4] + ".dat";
-            var stroka = new System.IO.StreamWriter("Data/" + filename);
+            string stpatientid = labelIdPatientNumber.Text;
+            string[] stdateparts = forloadtextToday.Text.Split('-');
+            filename = stpatientid + "-" + stdateparts[0] + "-" + stdateparts[1] + "-" + stdateparts[2] + "-" + stdateparts[3] + _colon + stdateparts[4] + ".dat";
+            var writer = new System.IO.StreamWriter("Data/" + filename);
             iintervals = 0;
             while ((iintervals) < SampleCount)
             {
-                stroka.WriteLine(Calc.arrIntervalData[iintervals].ToString());
+                writer.WriteLine(Calc.arrIntervalData[iintervals].ToString());
                 iintervals++;
             }
-            stroka.Close();
+            writer.Close();
             System.IO.File.WriteAllLines("Data/o-" + filename, oscSamples);
             System.Media.SystemSounds.Beep.Play();
             System.Media.SystemSounds.Beep.Play();
@@ -593,18 +593,18 @@ namespace HRV2
                 return;
             }
             var datestr = listView2.SelectedItems[0].SubItems[0].Text;
-            var posle26th = datestr.Split('-');
-            datestr = posle26th[0] + posle26th[1] + posle26th[2];
-            var firstname = listView2.SelectedItems[0].SubItems[1].Text;
-            var lastname = listView2.SelectedItems[0].SubItems[2].Text;
-            var gender = listView2.SelectedItems[0].SubItems[3].Text;
-            var year = listView2.SelectedItems[0].SubItems[4].Text;
-            var pulse5 = listView2.SelectedItems[0].SubItems[12].Text;
-            if (pulse5.IndexOf(':') != -1)
-                pulse5 = pulse5.Split(':')[0];
+            var dateparts = datestr.Split('-');
+            datestr = dateparts[0] + dateparts[1] + dateparts[2];
+            var tp = listView2.SelectedItems[0].SubItems[1].Text;
+            var vlf = listView2.SelectedItems[0].SubItems[2].Text;
+            var lf = listView2.SelectedItems[0].SubItems[3].Text;
+            var hf = listView2.SelectedItems[0].SubItems[4].Text;
+            var age = listView2.SelectedItems[0].SubItems[12].Text;
+            if (age.IndexOf(':') != -1)
+                age = age.Split(':')[0];
             var heartrate = listView2.SelectedItems[0].SubItems[10].Text;
-            string s1 = nameop + "^" + datestr + "^" + firstname +"^" + lastname + "^" +
-                gender + "^" + year + "^" + pulse5 + "^" + heartrate;
+            string s1 = nameop + "^" + datestr + "^" + tp +"^" + vlf + "^" +
+                lf + "^" + hf + "^" + age + "^" + heartrate;
 
             string sendinfoinftp = "http://hrv-upload.example/loadhrv2.php?s=" + Uri.EscapeDataString(s1); //загрузка
 
