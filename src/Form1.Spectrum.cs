@@ -432,10 +432,6 @@ namespace HRV2
             //min = 0, max = 20
             g1 = pictureBoxLine2.CreateGraphics();
 
-            TP = ParseToDouble(lineparameters[0]);
-            ParseToDouble(lineparameters[1]);
-            ParseToDouble(lineparameters[2]);
-            ParseToDouble(lineparameters[3]);
             double LFHF2 = ParseToDouble(lineparameters[4]);
 
             LFHF2 = Math.Round(LFHF2, 1);
